@@ -151,6 +151,7 @@ public class GameManager : MonoBehaviour {
 					} else if(stats.endType == 1) {
 						if(PlayerPrefs.GetInt("coins") >= 25) {
 							player.GetComponent<PlayerCarScript>().damage = 0;
+							player.GetComponent<PlayerCarScript>().Repair();
 							gameEndScreen.gameObject.SetActive(false);
 							stats.gameState = 0;
 							player.GetComponent<PlayerCarScript>().playedCrashOnce = false;
@@ -214,7 +215,7 @@ public class GameManager : MonoBehaviour {
 	IEnumerator DelayFunction(int seconds) {
 		yield return new WaitForSeconds(seconds);
 		if(stats.endType == 0) {
-			if(level == 1 || level == 2 || level == 3 || level == 5 || level == 4) {
+			if(level == 1 || level == 2 || level == 3 || level == 5 || level == 4 || level == 6) {
 				GameStatistics.DestroyInstance();
 				Application.LoadLevel("MainMenu");
 			} else if(level == 0) {

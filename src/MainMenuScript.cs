@@ -112,7 +112,7 @@ public class MainMenuScript : MonoBehaviour {
 		instructions.pixelInset = new Rect (0,0,Screen.width,Screen.height);
 
 		
-		for(int i = 0; i <= PlayerPrefs.GetInt("completedLevels",1) - 1 ; i++){
+		for(int i = 0; i <= PlayerPrefs.GetInt("completedLevels",1) - 1 && i + 1 < levelSelectionButtons.Length; i++){
 			levelSelectionButtons[i+1].texture = green[i+1];
 		}
 
