@@ -67,6 +67,7 @@ namespace GooglePlayGames
 
 		public void ShowLeaderboardUI ()
 		{
+			Console.WriteLine("leaderboards: " + scores.Count);
 			foreach (string board in scores.Keys)
 				ShowLeaderboardUI(board);
 		}
