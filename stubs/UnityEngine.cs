@@ -77,7 +77,7 @@ namespace UnityEngine
 			foreach (Coroutine c in coroutines.ToList()) {
 				if (c.owner.gameObject.destroyed)
 					coroutines.Remove(c);
-				else if (c.resumeAt <= Time.timeSinceLevelLoad)
+				else if (c.resumeAt - Time.timeSinceLevelLoad < 0.001f)
 					c.Step();
 			}
 			Contacts();

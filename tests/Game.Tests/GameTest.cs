@@ -14,13 +14,14 @@ public abstract class GameTest
 	{
 		Environment.SetEnvironmentVariable("PLAYERPREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
 		typeof(PlayerPrefs).GetField("prefs", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		GameStatistics.DestroyInstance();
-		Engine.quit = false;
 		Input.acceleration = new Vector3(0, 0, 0);
 	}
 
+	// A fresh start of the program, on the PlayerPrefs that the test has so far.
 	protected static void Start (params string[] prefs)
 	{
+		GameStatistics.DestroyInstance();
+		Engine.quit = false;
 		foreach (string p in prefs)
 			PlayerPrefs.SetInt(p.Split('=')[0], int.Parse(p.Split('=')[1]));
 		Program.Start();
