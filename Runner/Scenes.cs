@@ -91,8 +91,8 @@ public static class Scenes
 		gm.player = player;
 		TrafficSpawner spawner = managerObject.AddComponent<TrafficSpawner>();
 		spawner.spawner = spawnPoints;
-		spawner.spawnDelayMin = 1;
-		spawner.spawnDelayMax = 3;
+		spawner.spawnDelayMin = 2;
+		spawner.spawnDelayMax = 4;
 		spawner.pickupSpawnDelayMin = 3;
 		spawner.pickupSpawnDelayMax = 6;
 
