@@ -1,5 +1,5 @@
 // Stand-in for the Google Play Games plug-in: no sign-in service here. Authenticate signs in the
-// machine's local user; scores, achievements and saved slots are kept in memory for the run.
+// machine's local user; each board's best score, achievements and saved slots are kept in memory for the run.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +12,7 @@ namespace GooglePlayGames
 	{
 		static PlayGamesPlatform instance;
 		bool signedIn;
-		Dictionary<string, List<long>> scores = new Dictionary<string, List<long>>();
+		Dictionary<string, long> scores = new Dictionary<string, long>();
 		Dictionary<string, double> progress = new Dictionary<string, double>();
 		Dictionary<int, byte[]> slots = new Dictionary<int, byte[]>();
 
@@ -43,9 +43,8 @@ namespace GooglePlayGames
 
 		public void ReportScore (long score, string board, Action<bool> callback)
 		{
-			if (!scores.ContainsKey(board))
-				scores[board] = new List<long>();
-			scores[board].Add(score);
+			if (!scores.ContainsKey(board) || scores[board] < score)
+				scores[board] = score;
 			callback(true);
 		}
 
@@ -74,7 +73,7 @@ namespace GooglePlayGames
 
 		public void ShowLeaderboardUI (string board)
 		{
-			Console.WriteLine("leaderboard " + board + ": " + (scores.ContainsKey(board) ? string.Join(", ", scores[board].OrderByDescending(s => s)) : "no scores"));
+			Console.WriteLine("leaderboard " + board + ": " + (scores.ContainsKey(board) ? scores[board].ToString() : "no scores"));
 		}
 
 		public void ShowAchievementsUI ()

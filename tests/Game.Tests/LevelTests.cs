@@ -273,14 +273,14 @@ public class LevelTests : GameTest
 	{
 		Play(0);
 		gameServicesManager.getInstance().authenticateUser();
-		Car.score = 1234;
+		Car.score = 99999;
 		Run("wait 1");
 		Car.fuelCount = 0;
 		Run("wait 181");
 		Tap("No");
-		Assert.Equal(1234, PlayerPrefs.GetInt("score"));
-		Assert.True(PlayerPrefs.GetInt("coins") >= 12);
-		Assert.Contains("1234", Output(() => gameServicesManager.getInstance().showSpecificLeaderBoard("LEADERBOARD_ID")));
+		Assert.Equal(99999, PlayerPrefs.GetInt("score"));
+		Assert.True(PlayerPrefs.GetInt("coins") >= 999);
+		Assert.Contains("LEADERBOARD_ID: 99999", Output(() => gameServicesManager.getInstance().showSpecificLeaderBoard("LEADERBOARD_ID")));
 		Assert.True(Engine.sceneName == "MainMenu" && Shown("MainMenu"));
 	}
 
