@@ -244,7 +244,7 @@ namespace UnityEngine
 
 	public class Transform : Component
 	{
-		public Vector3 localPosition;
+		internal Vector3 localPosition;
 		public Vector3 eulerAngles;
 		public Quaternion rotation;
 		internal List<Transform> children = new List<Transform>();
@@ -330,7 +330,7 @@ namespace UnityEngine
 
 		public Color color { get { return tint ?? Color.gray; } set { tint = value; } }
 
-		public Rect pixelRect {
+		Rect pixelRect {
 			get {
 				Vector3 p = transform.position;
 				return new Rect(p.x * Screen.width + pixelInset.x, p.y * Screen.height + pixelInset.y, pixelInset.width, pixelInset.height);
@@ -482,7 +482,7 @@ namespace UnityEngine
 
 		public static int Range (int min, int max)
 		{
-			return min < max ? random.Next(min, max) : min;
+			return random.Next(min, max);
 		}
 
 		public static float Range (float min, float max)
