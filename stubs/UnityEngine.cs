@@ -74,12 +74,9 @@ namespace UnityEngine
 				if (s.started && s.enabled && Live(s.gameObject))
 					Send(s, "Update");
 			}
-			foreach (Coroutine c in coroutines.ToList()) {
-				if (c.owner.gameObject.destroyed)
-					coroutines.Remove(c);
-				else if (c.resumeAt - Time.timeSinceLevelLoad < 0.001f)
+			foreach (Coroutine c in coroutines.ToList())
+				if (c.resumeAt - Time.timeSinceLevelLoad < 0.001f)
 					c.Step();
-			}
 			Contacts();
 			foreach (GameObject g in destroyed.ToList())
 				foreach (GameObject o in g.Tree()) {
