@@ -33,6 +33,8 @@ public static class Program
 		string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0)
 			return "";
+		if (!new[] { "tap", "hold", "tilt", "wait", "screen" }.Contains(words[0]))
+			return "unknown command: " + words[0] + "\n";
 		float[] n = words.Skip(1).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
 		switch (words[0]) {
 		case "tap":
@@ -53,8 +55,6 @@ public static class Program
 			break;
 		case "screen":
 			return Screen();
-		default:
-			return "unknown command: " + words[0] + "\n";
 		}
 		return "";
 	}

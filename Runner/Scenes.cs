@@ -85,7 +85,7 @@ public static class Scenes
 		car.crashSound = new AudioClip { name = "crash" };
 		car.hitSound = new AudioClip { name = "hit" };
 
-		GameObject managerObject = Obj("GameManager", 0, 0, level == 0 ? player : null);
+		GameObject managerObject = Obj("GameManager", 0, 0, level == 0 ? player : null, tag: "traffic");
 		GameManager gm = managerObject.AddComponent<GameManager>();
 		gm.level = level;
 		gm.player = player;

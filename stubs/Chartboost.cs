@@ -1,6 +1,8 @@
 // Stand-in for the Chartboost ads SDK: there is no ad network here. Each call writes what was asked;
-// an interstitial has nothing to show, so showInterstitial raises didFailToLoadInterstitial.
+// an interstitial has nothing to show, so showInterstitial raises didFailToLoadInterstitial on the
+// next frame, as a network answers after the call returns.
 using System;
+using UnityEngine;
 
 namespace ChartboostSDK
 {
@@ -28,8 +30,10 @@ namespace ChartboostSDK
 		public static void showInterstitial (CBLocation location)
 		{
 			Console.WriteLine("Chartboost: show interstitial at " + location);
-			if (didFailToLoadInterstitial != null)
-				didFailToLoadInterstitial(location, CBImpressionError.NoAdToShow);
+			Engine.nextFrame += () => {
+				if (didFailToLoadInterstitial != null)
+					didFailToLoadInterstitial(location, CBImpressionError.NoAdToShow);
+			};
 		}
 	}
 }

@@ -22,6 +22,8 @@ namespace UnityEngine
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
 		internal static HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
 		static HashSet<(BoxCollider2D, BoxCollider2D)> touching = new HashSet<(BoxCollider2D, BoxCollider2D)>();
+		// What an outside service answers on the next frame, after the call that asked has returned.
+		internal static Action nextFrame;
 
 		public static void AddScene (string name, Action build)
 		{
@@ -57,6 +59,10 @@ namespace UnityEngine
 		{
 			Time.deltaTime = Time.timeScale / 60f;
 			Time.timeSinceLevelLoad += Time.deltaTime;
+			Action answers = nextFrame;
+			nextFrame = null;
+			if (answers != null)
+				answers();
 			List<MonoBehaviour> scripts = objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
 			foreach (MonoBehaviour s in scripts) {
 				if (!s.awoken && Live(s.gameObject)) {
@@ -77,7 +83,8 @@ namespace UnityEngine
 			foreach (Coroutine c in coroutines.ToList())
 				if (c.resumeAt - Time.timeSinceLevelLoad < 0.001f)
 					c.Step();
-			Contacts();
+			if (Time.timeScale > 0)
+				Contacts();
 			foreach (GameObject g in destroyed.ToList())
 				foreach (GameObject o in g.Tree()) {
 					o.destroyed = true;

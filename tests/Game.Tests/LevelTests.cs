@@ -125,6 +125,14 @@ public class LevelTests : GameTest
 		GameObject behind = Hit(Spawner.spawnObject[0], -4), ahead = Hit(Spawner.pickupObjects[0], 11);
 		Assert.DoesNotContain(behind, Engine.objects);
 		Assert.DoesNotContain(ahead, Engine.objects);
+		Car.carSpeedMin = 0;
+		Car.carSpeedMax = 0.035f;
+		Spawner.enabled = true;
+		Run("hold 300 240 600");
+		GameObject slow = Engine.objects.Last(o => o.name == "TrafficCar");
+		float y = slow.transform.position.y;
+		Run("wait 10");
+		Assert.Equal(0.1f, slow.transform.position.y - y, 3);
 	}
 
 	[Fact]
@@ -323,11 +331,12 @@ public class LevelTests : GameTest
 		Play(0);
 		Tap("PauseButton");
 		float fuel = Car.fuelCount;
+		Hit(Spawner.spawnObject[0]);
 		Run("wait 60");
-		Assert.True(Time.timeScale == 0 && Car.fuelCount == fuel && Shown("ResumeButton") && Shown("MenuButton") && Shown("PauseExitButton"));
+		Assert.True(Time.timeScale == 0 && Car.fuelCount == fuel && Car.damage == 0 && Shown("ResumeButton") && Shown("MenuButton") && Shown("PauseExitButton"));
 		Tap("ResumeButton");
 		Run("wait 1");
-		Assert.True(Time.timeScale == 1 && Stats.gameState == 0 && Car.fuelCount < fuel && !Shown("ResumeButton"));
+		Assert.True(Time.timeScale == 1 && Stats.gameState == 0 && Car.fuelCount < fuel && Car.damage == 1 && !Shown("ResumeButton"));
 		Tap("PauseButton");
 		Tap("MenuButton");
 		Assert.True(Shown("AreYouSure") && Shown("PauseYes") && !Shown("MenuButton"));

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using ChartboostSDK;
 using UnityEngine;
 using Xunit;
@@ -11,6 +12,7 @@ public class MainMenuTests : GameTest
 	[Fact]
 	public void OpeningSizesTexturesShowsCoinsAndAsksForProductsAndAds ()
 	{
+		typeof(Chartboost).GetField("didFailToLoadInterstitial", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		string log = Output(() => Start("coins=40"));
 		Assert.Equal("Coins : 40", Get<GUIText>("CoinCount").text);
 		Assert.Equal(186.8f, Get<GUITexture>("RaceButton").pixelInset.width, 1);
@@ -18,7 +20,7 @@ public class MainMenuTests : GameTest
 		Assert.Contains("productId: story", log);
 		Assert.Contains("Chartboost: show interstitial", log);
 		Assert.Contains("AdMob: create banner smartBanner at TopCenter", log);
-		Assert.Contains("AdMob: display interstitial", Output(() => Chartboost.showInterstitial(CBLocation.Default)));
+		Assert.Equal("didFailToLoadInterstitial: NoAdToShow at location Default\nAdMob: display interstitial\n", Output(() => Run("wait 1")));
 	}
 
 	[Fact]
