@@ -24,6 +24,7 @@ public class GameManager : MonoBehaviour {
 	public GameObject blockadeSpawner;
 	public Texture alternate;
 	public Sprite[] alternateCar;
+	int scorePaidInCoins;
 	// Use this for initialization
 	void Start () {
 		Time.timeScale = 0;
@@ -131,12 +132,13 @@ public class GameManager : MonoBehaviour {
 				if(PlayerPrefs.GetInt("score") < stats.score) {
 					PlayerPrefs.SetInt("score",Mathf.RoundToInt(stats.score));
 				}
-				PlayerPrefs.SetInt("coins",PlayerPrefs.GetInt("coins") +Mathf.RoundToInt(stats.score/100f));
+				PlayerPrefs.SetInt("coins",PlayerPrefs.GetInt("coins") +Mathf.RoundToInt((stats.score - scorePaidInCoins)/100f));
+				scorePaidInCoins = stats.score;
 				PlayerPrefs.Save();
 				gameServicesManager.getInstance().postScoreToLeaderboard("LEADERBOARD_ID",PlayerPrefs.GetInt("score"));
 				if(yes.HitTest(Input.GetTouch(0).position) && Input.GetTouch(0).phase == TouchPhase.Ended && yes.gameObject.activeSelf == true) {
 					if(stats.endType == 0) {
-						if(PlayerPrefs.GetInt("coins") >= 25) {
+						if(PlayerPrefs.GetInt("coins") >= 50) {
 							player.GetComponent<PlayerCarScript>().fuelCount = Screen.width/2.28571f;
 							gameEndScreen.gameObject.SetActive(false);
 							stats.gameState = 0;
@@ -149,7 +151,7 @@ public class GameManager : MonoBehaviour {
 							});
 						}
 					} else if(stats.endType == 1) {
-						if(PlayerPrefs.GetInt("coins") >= 25) {
+						if(PlayerPrefs.GetInt("coins") >= 50) {
 							player.GetComponent<PlayerCarScript>().damage = 0;
 							player.GetComponent<PlayerCarScript>().Repair();
 							gameEndScreen.gameObject.SetActive(false);

@@ -112,7 +112,7 @@ public class MainMenuScript : MonoBehaviour {
 		instructions.pixelInset = new Rect (0,0,Screen.width,Screen.height);
 
 		
-		for(int i = 0; i <= PlayerPrefs.GetInt("completedLevels",1) - 1 && i + 1 < levelSelectionButtons.Length; i++){
+		for(int i = 0; i <= PlayerPrefs.GetInt("completedLevels",0) - 1 && i + 1 < levelSelectionButtons.Length; i++){
 			levelSelectionButtons[i+1].texture = green[i+1];
 		}
 
@@ -148,6 +148,7 @@ public class MainMenuScript : MonoBehaviour {
 				
 				if(Input.GetTouch(0).phase == TouchPhase.Ended){
 					BackButtonPressed();
+					return;
 				}
 				
 			}
@@ -156,6 +157,7 @@ public class MainMenuScript : MonoBehaviour {
 				
 				if(Input.GetTouch(0).phase == TouchPhase.Ended){
 					BackButtonPressed();
+					return;
 				}
 				
 			}
@@ -283,6 +285,7 @@ public class MainMenuScript : MonoBehaviour {
 					if(Input.GetTouch(0).phase == TouchPhase.Ended){
 						
 						BackButtonPressed();
+						return;
 						
 					}
 				}

@@ -104,6 +104,7 @@ public class PauseMenuScript : MonoBehaviour
 					if (this.menuId == 1)
 					{
 						GameStatistics.DestroyInstance();
+						Time.timeScale = 1f;
 						Application.LoadLevel("MainMenu");
 					}
 					else if (this.menuId == 2)

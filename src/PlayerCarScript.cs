@@ -347,7 +347,7 @@ public class PlayerCarScript : MonoBehaviour {
 					}
 				}
 			}
-			else {
+			if (Input.touchCount == 0 || (Input.touchCount == 1 && !speedUpButton.HitTest (Input.GetTouch (0).position))) {
 				if (speedUpOnTouch) {
 					carSpeed = Mathf.Lerp (carSpeed, carSpeedMin, carSpeedIncreaseDecreaseRate);
 				} else if (speedDownOnTouch) {

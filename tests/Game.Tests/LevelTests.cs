@@ -244,7 +244,7 @@ public class LevelTests : GameTest
 	[Fact]
 	public void ArcadeGameOverOffersRefuelForCoins ()
 	{
-		Play(0, false, "coins=30");
+		Play(0, false, "coins=60");
 		Car.fuelCount = 0;
 		Run("wait 1");
 		Assert.Equal("out_of_fuel", EndScreen);
@@ -252,23 +252,27 @@ public class LevelTests : GameTest
 		Assert.True(Shown("AskForRefuel") && Shown("Yes") && Shown("No"));
 		Tap("Yes");
 		Assert.True(Stats.gameState == 0 && Car.fuelCount > 209 && !Shown("GameEndScreen") && !Shown("AskForRefuel"));
-		Assert.Equal(-20, PlayerPrefs.GetInt("coins"));
+		Assert.Equal(10, PlayerPrefs.GetInt("coins"));
+		PlayerPrefs.SetInt("coins", 30);
 		Car.fuelCount = 0;
 		Run("wait 181");
 		Assert.Contains("not paid", Output(() => Tap("Yes")));
-		Assert.Equal(-20, PlayerPrefs.GetInt("coins"));
+		Assert.Equal(30, PlayerPrefs.GetInt("coins"));
 		Assert.Equal(2, Stats.gameState);
 	}
 
 	[Fact]
 	public void RepairAfterWreckMakesTheCarDriveAgain ()
 	{
-		Play(0, false, "coins=100");
-		for (int i = 0; i < 5; i++)
-			Hit(Spawner.spawnObject[0]);
-		Run("wait 181");
-		Assert.True(Shown("AskForRepair"));
-		Tap("Yes");
+		foreach (int coins in new[] { 40, 100 }) {
+			Play(0, false, "coins=" + coins);
+			for (int i = 0; i < 5; i++)
+				Hit(Spawner.spawnObject[0]);
+			Run("wait 181");
+			Assert.True(Shown("AskForRepair"));
+			Tap("Yes");
+			Assert.Equal(coins < 50 ? coins : coins - 50, PlayerPrefs.GetInt("coins"));
+		}
 		Assert.True(Car.damage == 0 && Car.carSpeedMax == 0.2f && !Shown("CrashEffect"));
 		Assert.Equal("player_car_0", Get<SpriteRenderer>("Player").sprite.name);
 		float y = Find("Player").transform.position.y;
@@ -284,10 +288,10 @@ public class LevelTests : GameTest
 		Car.score = 99999;
 		Run("wait 1");
 		Car.fuelCount = 0;
-		Run("wait 181");
+		Run("wait 181", "hold 30 240 700");
 		Tap("No");
 		Assert.Equal(99999, PlayerPrefs.GetInt("score"));
-		Assert.True(PlayerPrefs.GetInt("coins") >= 999);
+		Assert.Equal(1000, PlayerPrefs.GetInt("coins"));
 		Assert.Contains("LEADERBOARD_ID: 99999", Output(() => gameServicesManager.getInstance().showSpecificLeaderBoard("LEADERBOARD_ID")));
 		Assert.True(Engine.sceneName == "MainMenu" && Shown("MainMenu"));
 	}
@@ -344,7 +348,7 @@ public class LevelTests : GameTest
 		Assert.True(Shown("ResumeButton") && Shown("MenuButton") && !Shown("AreYouSure"));
 		Tap("MenuButton");
 		Tap("PauseYes");
-		Assert.Equal("MainMenu", Engine.sceneName);
+		Assert.True(Engine.sceneName == "MainMenu" && Time.timeScale == 1);
 
 		Play(0);
 		Tap("PauseButton");

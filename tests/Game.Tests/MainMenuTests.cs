@@ -53,8 +53,8 @@ public class MainMenuTests : GameTest
 			Tap(button);
 			Assert.False(Shown("MainMenu"));
 			Assert.True(Shown(button == "HowToButton" ? "Instructions" : "AboutUs"));
-			Run("tap 470 300");
-			Assert.True(Shown("MainMenu"));
+			Tap("RaceButton");
+			Assert.True(Shown("MainMenu") && Engine.sceneName == "MainMenu");
 		}
 	}
 
@@ -142,6 +142,7 @@ public class MainMenuTests : GameTest
 		Start("toMain=1");
 		Assert.True(Shown("LevelsMenu") && Shown("BackButton") && !Shown("MainMenu"));
 		Assert.Equal(0, PlayerPrefs.GetInt("toMain", 5));
+		Assert.Equal("level_2_red", Get<GUITexture>("Level2Button").texture.name);
 		Tap("Level1Button");
 		Assert.Equal("Level_1", Engine.sceneName);
 	}
