@@ -234,7 +234,7 @@ public class PlayerCarScript : MonoBehaviour {
 						if (lanePosition > leftLaneValue) {
 							lanePosition = lanePosition - 0.05f;
 						}
-						transform.position = transform.position = new Vector3 (Mathf.Lerp (transform.position.x, lanePosition, 0.2f), transform.position.y, -1f);
+						transform.position = new Vector3 (Mathf.Lerp (transform.position.x, lanePosition, 0.2f), transform.position.y, -1f);
 					}
 				}
 				else if (leftButton.HitTest (Input.GetTouch(0).position)) {
