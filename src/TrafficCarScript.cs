@@ -40,8 +40,8 @@ public class TrafficCarScript : MonoBehaviour
 								if (SpeedStartTime + speedTime < Time.timeSinceLevelLoad) {
 										speedUp = false;
 										// Each boost that ends raises the base speed by 0.01 for
-										// good. Together with line 155, a player bump adds 0.02 in
-										// total.
+										// good. With the 0.01 that OnCollisionEnter2D adds, a player
+										// bump adds 0.02 in total.
 										speedBackup = speedBackup + 0.01f;
 												
 								}
