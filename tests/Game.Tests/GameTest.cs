@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using ChartboostSDK;
 using UnityEngine;
 using Xunit;
 
@@ -14,6 +15,7 @@ public abstract class GameTest
 	{
 		Environment.SetEnvironmentVariable("PLAYERPREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
 		typeof(PlayerPrefs).GetField("prefs", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(Chartboost).GetField("didFailToLoadInterstitial", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Input.acceleration = new Vector3(0, 0, 0);
 	}
 

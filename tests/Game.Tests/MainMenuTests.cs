@@ -1,7 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using ChartboostSDK;
 using UnityEngine;
 using Xunit;
 
@@ -12,7 +10,6 @@ public class MainMenuTests : GameTest
 	[Fact]
 	public void OpeningSizesTexturesShowsCoinsAndAsksForProductsAndAds ()
 	{
-		typeof(Chartboost).GetField("didFailToLoadInterstitial", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		string log = Output(() => Start("coins=40"));
 		Assert.Equal("Coins : 40", Get<GUIText>("CoinCount").text);
 		Assert.Equal(186.8f, Get<GUITexture>("RaceButton").pixelInset.width, 1);
